@@ -1,0 +1,20 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class BestActor : MonoBehaviour {
+    
+    private Tween rotateTween;
+
+    private void OnEnable() {
+        rotateTween = transform.DOMoveY (1, 0.5f).SetEase(Ease.OutCubic).SetLoops(-1, LoopType.Yoyo);
+    }
+
+    /// <summary>
+    /// Kill(false) stops without snapping to the end. The reset makes every enable bob from the
+    /// same start.
+    /// </summary>
+    private void OnDisable() {
+        rotateTween.Kill (false);
+        transform.localPosition = Vector3.zero;
+    }
+}

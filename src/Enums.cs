@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public enum Directions
+{
+    Up,
+    Left,
+    Right,
+    Down
+}
+
+/// <summary>
+/// UiManager allows pausing only from the Ongoing state.
+/// </summary>
+public enum GameStates
+{
+    Ongoing,
+    Hit,
+    AI,
+    Tutorial,
+    Menu,
+    Rewind,
+    MainMenu,
+    Reward
+}
