@@ -90,9 +90,11 @@ public class CameraRig : MonoBehaviour {
             FollowPlayer ();
         }
      
-        // The timer wraps every cloudTimer seconds and advances only during Ongoing or AI play.
+        // The timer wraps every cloudTimer seconds, sending a cloud, and advances only during Ongoing
+        // or AI play.
         if (timer >= cloudTimer) {
             timer = 0;
+            MonoSingleton<ObjectPoolManager>.Instance.GetObjectFromPool("cloud", transform.position, Quaternion.identity).GetComponent<CloudActor>().Animate();
         }
  
 		if (GameManager.instance.gameState == GameStates.Ongoing ||  GameManager.instance.gameState == GameStates.AI) {

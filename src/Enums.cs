@@ -1,13 +1,5 @@
 using UnityEngine;
 
-public enum Directions
-{
-    Up,
-    Left,
-    Right,
-    Down
-}
-
 /// <summary>
 /// UiManager allows pausing only from the Ongoing state.
 /// </summary>

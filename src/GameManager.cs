@@ -59,17 +59,17 @@ public class GameManager : MonoBehaviour
     }
     void Update()
     {
-        if ((gameState == GameStates.Normal || gameState == GameStates.AI) && timer > difficultyTimer)
+        if ((gameState == GameStates.Ongoing || gameState == GameStates.AI) && timer > difficultyTimer)
         {
             IncreaseDifficulty();
             timer = 0f;
         }
-        if (gameState == GameStates.Normal || gameState == GameStates.AI)
+        if (gameState == GameStates.Ongoing || gameState == GameStates.AI)
         {
             timer += Time.deltaTime;
         }
 
-        if (gameState == GameStates.Normal || gameState == GameStates.AI || gameState == GameStates.Hit)
+        if (gameState == GameStates.Ongoing || gameState == GameStates.AI || gameState == GameStates.Hit)
         {
             if (tickTimer > 0.1f)
             {

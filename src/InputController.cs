@@ -29,7 +29,7 @@ public class InputController : MonoBehaviour
 
     void Update()
     {
-        if (GameManager.instance.gameState == GameStates.Normal || GameManager.instance.gameState == GameStates.MainMenu)
+        if (GameManager.instance.gameState == GameStates.Ongoing || GameManager.instance.gameState == GameStates.MainMenu)
         {
             if (!isTouching)
             {

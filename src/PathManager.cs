@@ -260,9 +260,10 @@ public class PathManager : MonoBehaviour {
 
                 } else {
 
-                    // Removing the element shifts the next path into slot i, so that path is
-                    // skipped for this call.
+                    // Removing the element shifts the next path into slot i, so i stays on it.
                     pathList.Remove(path);
+
+                    i--;
 
                     continue;
 
@@ -548,8 +549,7 @@ public class PathManager : MonoBehaviour {
 
             if (coinOrPickup < pickupChance) {
 
-                // Random.Range with ints excludes the upper bound, so this always gives 1.
-                coinOrPickup = UnityEngine.Random.Range(1, 2);
+                coinOrPickup = UnityEngine.Random.Range(0, 3);
 
                 string selected = string.Empty;
 

@@ -68,7 +68,7 @@ public class Player : MonoBehaviour
 
     void Update()
     {
-        if (GameManager.instance.gameState == GameStates.Start || GameManager.instance.gameState == GameStates.AI)
+        if (GameManager.instance.gameState == GameStates.Ongoing || GameManager.instance.gameState == GameStates.AI)
         {
             // The timer counts time since the last successful move and drives the combo check.
             timer += Time.deltaTime;
@@ -274,7 +274,7 @@ public class Player : MonoBehaviour
                 EventManager.TriggerEvent(Events.PLAYER_MOVE, new OnPlayerMoveModel(currentOrder, PathManager.instance.GetPlatformWithOrder(currentOrder).id));
             }
         }
-        else if(!canMove && GameManager.instance.gameState == GameStates.Start)
+        else if(!canMove && GameManager.instance.gameState == GameStates.Ongoing)
         {
             SwipeCache swipeCache = new SwipeCache(this,direction);
             moveCacheList.Add(swipeCache);

@@ -87,6 +87,8 @@ public class RewindManager : MonoBehaviour {
 
         Time.timeScale = 1;
 
+        SoundManager.Instance.OnRewind();
+
 
 
         Player player = GameManager.instance.Player;

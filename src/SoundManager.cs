@@ -46,7 +46,7 @@ public class SoundManager : MonoBehaviour {
 
             UiManager.instance.MainMenuSoundImage.sprite = UiManager.instance.soundOffSprite;
 
-            UiManager.instance.PauseMenuSoundImage.sprite = UiManager.instance.soundOffSprite;
+            UiManager.instance.PauseMenuSoundImage.sprite = UiManager.instance.pauseMenuSoundOffSprite;
 
 
 
