@@ -79,6 +79,7 @@ public class FeatureTests : GameTest
         for (int i = 0; i < 2 && Shown(Ui.WatchVideoMenu); i++) Do("video");
         Assert.Contains("rewarded video shown", Log);
         Assert.Equal(GameStates.Rewind, Game.gameState);
+        Assert.Same(SoundManager.Instance.rewindClip, SoundManager.Instance.moveSource.lastPlayedClip);
         Assert.False(Shown(Ui.WatchVideoMenu));
         Run(3);
         Assert.Equal(GameStates.Ongoing, Game.gameState);
