@@ -7,7 +7,6 @@ using Xunit;
 
 public class FlowTests : GameTest
 {
-    static string Dir(Vector3 d) => d.x > 0 ? "right" : d.x < 0 ? "left" : d.z > 0 ? "up" : "down";
     static Vector3 Step(string k) => k == "up" ? new Vector3(0, 0, 1) : k == "down" ? new Vector3(0, 0, -1) : k == "left" ? new Vector3(-1, 0, 0) : new Vector3(1, 0, 0);
     static string Swipe(string d) => $"swipe 540 960 {(d == "right" || d == "down" ? 740 : 340)} {(d == "right" || d == "up" ? 1160 : 760)}";
     string Key(int id) => Dir(Tile(id).order - Tile(id - 1).order);

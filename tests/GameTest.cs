@@ -70,12 +70,11 @@ public abstract class GameTest : IDisposable
     /// <summary>The main-path tile numbered id.</summary>
     protected Platform Tile(int id) => PathManager.instance.platformList.Find(p => p.line.isMainPath && p.id == id);
 
+    /// <summary>The key of a step on the grid.</summary>
+    protected static string Dir(Vector3 d) => d.x > 0 ? "right" : d.x < 0 ? "left" : d.z > 0 ? "up" : "down";
+
     /// <summary>The key that leads from the cube's cell to the main-path tile numbered one more.</summary>
-    protected string NextKey()
-    {
-        var next = Tile(Cube.currentId + 1).order - Cube.currentOrder;
-        return next.x > 0 ? "right" : next.x < 0 ? "left" : next.z > 0 ? "up" : "down";
-    }
+    protected string NextKey() => Dir(Tile(Cube.currentId + 1).order - Cube.currentOrder);
 
     public void Dispose()
     {

@@ -40,14 +40,7 @@ namespace DG.Tweening
         /// <summary>Completes the tweens with this id; returns how many it reached.</summary>
         public static int Complete(object id)
         {
-            int n = 0;
-            foreach (var t in tweens.ToArray())
-            {
-                if (t.killed || !Equals(t.id, id)) continue;
-                n++;
-                t.Finish();
-            }
-            return n;
+            return Kill(id, true);
         }
 
         internal static void Update(float deltaTime, float unscaledDeltaTime)

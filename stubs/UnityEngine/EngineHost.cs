@@ -156,17 +156,15 @@ namespace UnityEngine
                         pendingStarts.Add(c);
                     }
                 }
-                else if (!enabled && c.running)
-                {
-                    c.running = false;
-                    Send(c, "OnDisable");
-                }
+                else if (!enabled && c.running) Disable(c);
             }
-            else if (c.running)
-            {
-                c.running = false;
-                Send(c, "OnDisable");
-            }
+            else if (c.running) Disable(c);
+        }
+
+        static void Disable(Component c)
+        {
+            c.running = false;
+            Send(c, "OnDisable");
         }
 
         static void SyncTree(IEnumerable<GameObject> tree)
@@ -218,7 +216,7 @@ namespace UnityEngine
                 var tree = Tree(go);
                 foreach (var g in tree)
                     foreach (var c in g.components.ToArray())
-                        if (c.running && !c.destroyed) { c.running = false; Send(c, "OnDisable"); }
+                        if (c.running && !c.destroyed) Disable(c);
                 foreach (var g in tree)
                     foreach (var c in g.components.ToArray())
                     {
@@ -232,7 +230,7 @@ namespace UnityEngine
             else if (obj is Component comp)
             {
                 if (comp is Transform) { Debug.LogError("Destroying the transform component is not permitted."); return; }
-                if (comp.running) { comp.running = false; Send(comp, "OnDisable"); }
+                if (comp.running) Disable(comp);
                 if (comp.awoken) Send(comp, "OnDestroy");
                 comp.destroyed = true;
                 comp.go.components.RemoveAll(x => ReferenceEquals(x, comp));
