@@ -4,7 +4,7 @@ public class Anvil : MonoBehaviour {
     
     private Modifier modifier;
 
-    void Awake() {
+    void OnEnable() {
         modifier = new AnvilModifier (-0.2f, 10);
     }
 

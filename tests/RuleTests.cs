@@ -195,7 +195,7 @@ public class RuleTests : GameTest
     {
         StartRun();
         NoPowerUps();
-        foreach (var id in new[] { 1, 2 }) ObjectPoolManager.Instance.GetObjectFromPool(PrefabNames.ANVIL, Tile(id).order, Quaternion.identity);
+        var used = new[] { 1, 2 }.Select(id => ObjectPoolManager.Instance.GetObjectFromPool(PrefabNames.ANVIL, Tile(id).order, Quaternion.identity)).ToList();
         Moves(2);
         Run(0.5f);
         Assert.Equal(0.6f, Game.PlayerSpeedMultiplier, 3);
@@ -205,6 +205,13 @@ public class RuleTests : GameTest
         Moves(1);
         Assert.Equal(1f, Game.PlayerSpeedMultiplier, 3);
         Assert.Empty(Game.modifierList);
+
+        Assert.Contains(ObjectPoolManager.Instance.GetObjectFromPool(PrefabNames.ANVIL, Tile(Cube.currentId + 1).order, Quaternion.identity), used);
+        Moves(10);
+        Run(0.5f);
+        Assert.Equal(0.8f, Game.PlayerSpeedMultiplier, 3);
+        Moves(1);
+        Assert.Equal(1f, Game.PlayerSpeedMultiplier, 3);
     }
 
     [Fact]
