@@ -114,8 +114,9 @@ public class AdManager : MonoBehaviour
     void RequestBanner()
     {
         string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
-        // A new BannerView is created on every home-menu exit; the previous reference is replaced
-        // without being destroyed.
+        // A new BannerView is created on every home-menu exit; the previous one is destroyed first.
+        if (bannerView != null)
+            bannerView.Destroy();
         bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
         AdRequest request = new AdRequest.Builder().Build();
         bannerView.LoadAd(request);
@@ -126,7 +127,9 @@ public class AdManager : MonoBehaviour
         print("Requested");
         string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
         // A fresh InterstitialAd is built for each load, so handlers are attached to the new
-        // object every time.
+        // object every time; the previous one is destroyed first.
+        if (interstitial != null)
+            interstitial.Destroy();
         interstitial = new InterstitialAd(adUnitId);
         interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoad;
         interstitial.OnAdClosed += HandleOnAdClosed;
@@ -225,13 +228,14 @@ public class AdManager : MonoBehaviour
     void OnRejectVideo(Model obj)
     {
         // Shows an interstitial on every third game (GameCount 0, 3, 6...), or on the next
-        // rejection after a failed attempt because the ad was not loaded.
+        // rejection after a failed attempt because the ad was not loaded, until one is shown.
         if (isAdFailedToShow || AnalyticsManager.instance.GameCount % 3 == 0)
         {
             if (interstitial.IsLoaded())
             {
                 print("Show");
                 interstitial.Show();
+                isAdFailedToShow = false;
             }
             else
             {

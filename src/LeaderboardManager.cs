@@ -23,10 +23,12 @@ public class LeaderboardManager : MonoBehaviour
         leaderboardId = "YOUR_LEADERBOARD_ID";
     }
 
-    void Login()
+    void Login(System.Action onSignedIn = null)
     {
         PlayGamesPlatform.Instance.Authenticate((bool success) => {
             Debug.Log("LOGIN " + success);
+            if (success && onSignedIn != null)
+                onSignedIn();
         });
     }
 
@@ -50,7 +52,9 @@ public class LeaderboardManager : MonoBehaviour
         if(!PlayGamesPlatform.Instance.localUser.authenticated)
         {
             Debug.Log("NOT AUTHENTICATED");
-            Login();
+            // The board is shown once the asynchronous sign-in succeeds.
+            Login(() => PlayGamesPlatform.Instance.ShowLeaderboardUI(leaderboardId));
+            return;
         }
 
         PlayGamesPlatform.Instance.ShowLeaderboardUI(leaderboardId);

@@ -392,8 +392,8 @@ public class PathManager : MonoBehaviour {
 
 
         // A leap moves a second step in the same direction, leaving a one-cell gap on the main
-        // path.
-        if (path.isMainPath && UnityEngine.Random.Range(0, 100) < GameManager.instance.LeapPlatformChance) {
+        // path, when that second cell passes the same first-pass check.
+        if (path.isMainPath && UnityEngine.Random.Range(0, 100) < GameManager.instance.LeapPlatformChance && CanGeneratePath(path.currentOrder, direction, true)) {
 
             path.currentOrder = direction.GetPosition() + path.currentOrder;
 

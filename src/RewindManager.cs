@@ -147,10 +147,10 @@ public class RewindManager : MonoBehaviour {
 
 
 
-        // Index 19 is the oldest snapshot, so a full 20-entry buffer is needed here.
-        player.currentIndex = playerRewindData[19].CurrentID;
+        // The last entry is the oldest snapshot, at most 20 ticks back.
+        player.currentIndex = playerRewindData[playerRewindData.Count - 1].CurrentID;
 
-        var platformsWithLastData = PathManager.instance.platformList.Where(x => x.platformIndex == playerRewindData[19].CurrentID).FirstOrDefault();
+        var platformsWithLastData = PathManager.instance.platformList.Where(x => x.platformIndex == playerRewindData[playerRewindData.Count - 1].CurrentID).FirstOrDefault();
 
         player.currentOrder = platformsWithLastData.order;
 
@@ -159,11 +159,11 @@ public class RewindManager : MonoBehaviour {
 
 
         // The enemy lands five main-path numbers behind the player, clamped at 0 and no farther
-        // ahead than it was 20 ticks ago. A player on 12 whose enemy was then on 9 puts the enemy
+        // ahead than at its oldest snapshot. A player on 12 whose enemy was then on 9 puts the enemy
         // on 7.
         enemy.currentId = Math.Max((player.currentId - 5), 0);
 
-        enemy.currentId = Math.Min(enemyRewindData[19].CurrentID, enemy.currentId);
+        enemy.currentId = Math.Min(enemyRewindData[enemyRewindData.Count - 1].CurrentID, enemy.currentId);
 
         enemy.currentOrder = PathManager.instance.platformList.Where(x => x.id == enemy.currentId && x.line.isMainPath).FirstOrDefault().order;
 

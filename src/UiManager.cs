@@ -229,7 +229,8 @@ public class UiManager : MonoBehaviour
         // For example, a lead of 30 gives distance 0.3, colorId 1 and mod 0.05, so the knob blends
         // 0.05 * 4 = 0.2 of the way from color 1 to color 2.
         var mod = distance % step;
-        var colorId = (int)(distance / step);
+        // A lead of 100 or more stays on the last color.
+        var colorId = Math.Min((int)(distance / step), ColorManager.instance.sliderColors.Count() - 1);
 
         // Kills the previous slide and knob tint so a new move does not fight a running one.
         DOTween.Kill("Slider");
@@ -423,7 +424,7 @@ public class UiManager : MonoBehaviour
     public void UpdateRocketIndicator(int countLeft)
     {
         // Each five rockets make one multiplier step. For example, countLeft 12 gives 2.4, the
-        // label "x3", and 0.4 * 5 = 2 icons lit.
+        // label "x3", and 2 icons lit; countLeft 10 gives "x2" and all 5 lit.
         float num = ((float)countLeft / 5f);
         if (num > 1)
         {
@@ -433,7 +434,7 @@ public class UiManager : MonoBehaviour
         {
             RocketMultiplierText.text = string.Empty;
         }
-        float num2 = (num - (int)num) * 5f;
+        float num2 = (countLeft - 1) % 5 + 1;
 
         for (int i = 0; i < RocketIndicators.Length; i++)
         {

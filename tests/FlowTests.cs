@@ -164,6 +164,12 @@ public class FlowTests : GameTest
         Assert.True(Game.Enemy.currentId >= 1);
         Assert.Equal(Tile(Game.Enemy.currentId).order, Game.Enemy.currentOrder);
         Assert.True(Ui.ProximitySlider.value < lead);
+        int id = Cube.currentId;
+        Cube.currentId = Game.Enemy.currentId + 125;
+        Ui.UpdateProximitySlider();
+        Run(0.3f);
+        Assert.Equal(1, Ui.ProximitySlider.value);
+        Cube.currentId = id;
         Run(3);
         Assert.Equal(GameStates.Hit, Game.gameState);
         Assert.Equal("enemy", HitReason());

@@ -123,6 +123,8 @@ public class RuleTests : GameTest
         Assert.Equal("x3", Ui.RocketMultiplierText.text);
         Assert.Equal(2, Ui.RocketIndicators.Count(i => i.enabled));
         Assert.True(Ui.RocketIndicatorPanel.activeSelf);
+        Ui.UpdateRocketIndicator(5);
+        Assert.Equal(5, Ui.RocketIndicators.Count(i => i.enabled));
         Ui.UpdateRocketIndicator(0);
         Assert.False(Ui.RocketIndicatorPanel.activeSelf);
     }
@@ -186,6 +188,8 @@ public class RuleTests : GameTest
         typeof(AdManager).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AdManager.instance, new InterstitialAd("unloaded"));
         Reject(6);
         Assert.Equal(2, Shown());
+        Reject(1);
+        Assert.Equal(3, Shown());
         Reject(1);
         Assert.Equal(3, Shown());
     }

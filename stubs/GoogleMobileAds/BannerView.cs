@@ -1,5 +1,5 @@
 // Stand-in for Google Mobile Ads' banner (GoogleMobileAds.Api.BannerView). The ad service is not rebuilt:
-// LoadAd shows the banner at once and Hide hides it, each written with Debug.Log.
+// LoadAd shows the banner at once, Hide hides it and Destroy removes it, each written with Debug.Log.
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -30,6 +30,12 @@ namespace GoogleMobileAds.Api
                 return;
             shown = false;
             Debug.Log("BannerView: banner " + adUnitId + " hidden");
+        }
+
+        public void Destroy()
+        {
+            shown = false;
+            Debug.Log("BannerView: banner " + adUnitId + " destroyed");
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for Google Mobile Ads' full-screen ad (GoogleMobileAds.Api.InterstitialAd). The ad service is
 // not rebuilt: a load succeeds at once and raises OnAdLoaded; Show writes the ad with Debug.Log and
-// raises OnAdClosed.
+// raises OnAdClosed; Destroy drops the loaded ad.
 using System;
 using UnityEngine;
 
@@ -44,6 +44,11 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Debug.Log("InterstitialAd: interstitial " + adUnitId + " shown and closed");
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+        }
+
+        public void Destroy()
+        {
+            loaded = false;
         }
     }
 }
