@@ -20,7 +20,7 @@ public class DailyRewardManager : MonoBehaviour
     public void DayCheck()
     {
 
-        string playDate = ObscuredPrefs.GetString("PlayDate", string.Empty);
+        string playDate = ObscuredPrefs.GetString(Prefs.PLAY_DATE, string.Empty);
         if (playDate != string.Empty)
         {
             DateTime odlDate = Convert.ToDateTime(playDate);

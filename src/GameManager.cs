@@ -38,7 +38,7 @@ public class GameManager : MonoBehaviour
     {
         instance = this;
         Application.targetFrameRate = 60;
-        PlayerCharacterName = ObscuredPrefs.GetString("PlayerCharacterName", "basicCube");
+        PlayerCharacterName = ObscuredPrefs.GetString(Prefs.PLAYER_CHARACTER_NAME, "basicCube");
         timer = 0f;
     }
     private void OnEnable()

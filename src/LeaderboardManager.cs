@@ -20,7 +20,7 @@ public class LeaderboardManager : MonoBehaviour
 
     void Init()
     {
-        leaderboardId = "YOUR_LEADERBOARD_ID";
+        leaderboardId = GPGSIds.leaderboard_leaderboard;
     }
 
     void Login(System.Action onSignedIn = null)

@@ -204,7 +204,7 @@ public class PathManager : MonoBehaviour {
 
         ObjectPoolManager cubePool = MonoSingleton<ObjectPoolManager>.Instance;
 
-        GameObject cubePrefab = cubePool.GetObjectFromPool("platform", Vector3.zero, Quaternion.identity);
+        GameObject cubePrefab = cubePool.GetObjectFromPool(PrefabNames.PLATFORM, Vector3.zero, Quaternion.identity);
 
         PlatformActor platformActor = cubePrefab.GetComponent<PlatformActor>();
 
@@ -619,7 +619,7 @@ public class PathManager : MonoBehaviour {
 
         if (CanGeneratePath(order)) {
 
-            PathLine line = new PathLine(order, false, 5);
+            PathLine line = new PathLine(order, false, length);
 
             pathList.Add(line);
 

@@ -322,7 +322,7 @@ public class UiManager : MonoBehaviour
     public void OnRejectVideoButtonClick()
     {
         ShowAndHidePanels(GameOverMenu, WatchVideoMenu, InGameMenu);
-        endGameHighscoreText.text = ObscuredPrefs.GetInt("PlayerHighscore", 0).ToString();
+        endGameHighscoreText.text = ObscuredPrefs.GetInt(PLAYER_HIGHSCORE, 0).ToString();
         endGameScoreText.text = GameManager.instance.Score.ToString();
         EventManager.TriggerEvent(Events.REJECT_VIDEO, new Model());
     }
