@@ -207,7 +207,7 @@ public class CharacterMenuManager : MonoBehaviour
                 ObscuredPrefs.Save();
 
                 // Reads back from prefs so the in-memory balance matches what was saved.
-                GameManager.instance.PlayerCoin = (ObscuredInt)ObscuredPrefs.GetInt(Prefs.PLAYER_COIN, 0);
+                GameManager.instance.PlayerCoin = ObscuredPrefs.GetInt(Prefs.PLAYER_COIN, 0);
                 UiManager.instance.coinText.text = GameManager.instance.PlayerCoin.ToString();
                 UiManager.instance.shopMenuPlayerCoinText.text = ObscuredPrefs.GetInt(Prefs.PLAYER_COIN, 0).ToString();
 
@@ -238,9 +238,9 @@ public class CharacterMenuManager : MonoBehaviour
     {
         // Jumps any running notice to its end before starting a new one, so rapid taps don't stack
         // fades.
-        DG.Tweening.DOTween.Complete("NotEnoughDiamonds");
+        DOTween.Complete("NotEnoughDiamonds");
 
-        DG.Tweening.Sequence s = DG.Tweening.DOTween.Sequence();
+        Sequence s = DOTween.Sequence();
         // Fades in for 0.5 s, then out for 0.5 s, for 1 s in total.
         s.Append(notEnoughPanel.GetComponent<CanvasGroup>().DOFade(1, 0.5f));
         s.Append(notEnoughPanel.GetComponent<CanvasGroup>().DOFade(0, 0.5f));

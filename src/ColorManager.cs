@@ -67,7 +67,7 @@ public class ColorManager : MonoBehaviour
         int selectedPlatformId = playerMoveModel.platformId % (instance.atmosphereColors.Length * colorSteps);
         // Position inside the band, 0 to 29/30; platform 10 gives 10/30 = 0.33 toward the next
         // colour.
-        float colorIteration = (float)(selectedPlatformId % colorSteps) / (float)colorSteps;
+        float colorIteration = (float)(selectedPlatformId % colorSteps) / colorSteps;
         // The target is the band 30 platforms ahead, wrapping to the first colour after the last;
         // with 4 colours, platform 100 blends colour 3 into colour 0.
         Color32 newColor = CalculateColor(instance.atmosphereColors[selectedPlatformId / colorSteps], instance.atmosphereColors[((playerMoveModel.platformId + colorSteps) % (instance.atmosphereColors.Length * colorSteps) / colorSteps)], colorIteration);

@@ -114,10 +114,10 @@ public class GameManager : MonoBehaviour
 
     private void OnEndGame(Model obj)
     {
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(Prefs.PLAYER_COIN, PlayerCoin);
+        ObscuredPrefs.SetInt(Prefs.PLAYER_COIN, PlayerCoin);
 
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(Prefs.PLAYER_HIGHSCORE, Math.Max(Score, CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(Prefs.PLAYER_HIGHSCORE, 0)));
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
+        ObscuredPrefs.SetInt(Prefs.PLAYER_HIGHSCORE, Math.Max(Score, ObscuredPrefs.GetInt(Prefs.PLAYER_HIGHSCORE, 0)));
+        ObscuredPrefs.Save();
 
         Restart();
     }
@@ -146,13 +146,13 @@ public class GameManager : MonoBehaviour
 
         modifierList = new List<Modifier>();
 
-        PlayerCoin = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(Prefs.PLAYER_COIN, 0);
+        PlayerCoin = ObscuredPrefs.GetInt(Prefs.PLAYER_COIN, 0);
 
         Player = MonoSingleton<ObjectPoolManager>.Instance.GetObjectFromPool("player", new Vector3(0, 0.45f, 0), Quaternion.identity).GetComponent<Player>();
         Enemy = MonoSingleton<ObjectPoolManager>.Instance.GetObjectFromPool("enemy", new Vector3(0, 4f, 0), Quaternion.identity).GetComponent<Enemy>();
 
 
-        var res = CharacterMenuManager.instance.characters.Where(x => x.PlayerName == CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(Prefs.PLAYER_CHARACTER_NAME, "basicCube")).FirstOrDefault();
+        var res = CharacterMenuManager.instance.characters.Where(x => x.PlayerName == ObscuredPrefs.GetString(Prefs.PLAYER_CHARACTER_NAME, "basicCube")).FirstOrDefault();
 
         CharacterMenuManager.instance.SwapCharacter(res);
 
@@ -233,7 +233,7 @@ public class GameManager : MonoBehaviour
     }
     void OnApplicationQuit()
     {
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt(Prefs.PLAYER_COIN, PlayerCoin);
-        CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
+        ObscuredPrefs.SetInt(Prefs.PLAYER_COIN, PlayerCoin);
+        ObscuredPrefs.Save();
     }
 }

@@ -603,7 +603,7 @@ public class PathManager : MonoBehaviour {
 
         if (coinOrPickup < coinChance) {
 
-            GameObject coin = MonoSingleton<ObjectPoolManager>.Instance.GetObjectFromPool(PrefabNames.COIN, path.currentOrder, Quaternion.identity);
+            MonoSingleton<ObjectPoolManager>.Instance.GetObjectFromPool(PrefabNames.COIN, path.currentOrder, Quaternion.identity);
 
         }
 

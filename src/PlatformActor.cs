@@ -90,7 +90,7 @@ public class PlatformActor : MonoBehaviour
         // Every 10 ids blend from one palette colour to the next; with 4 colours the cycle is 40
         // ids, and id 23 gives index 23, blend 0.3 between colours 2 and 3.
         var platformColorIndex = (platform.id % (ColorManager.instance.colors.Length * levelMultiplier));
-        var colorBlend = (float)(platformColorIndex%levelMultiplier)/(float)levelMultiplier;
+        var colorBlend = (float)(platformColorIndex%levelMultiplier)/levelMultiplier;
 
         Color32 color = CalculateColor(ColorManager.instance.colors[platformColorIndex/ levelMultiplier],
                                 ColorManager.instance.colors[((platform.id+levelMultiplier) % (ColorManager.instance.colors.Length * levelMultiplier)) / levelMultiplier],

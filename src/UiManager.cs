@@ -183,7 +183,7 @@ public class UiManager : MonoBehaviour
         OnPlayerMoveModel model = (OnPlayerMoveModel)obj;
         // The score is the platform id. The high score only rises here, and this method shows it
         // but does not save it.
-        HighScore = model.platformId > HighScore ? (int)model.platformId : HighScore;
+        HighScore = model.platformId > HighScore ? model.platformId : HighScore;
 
         scoreText.text = model.platformId.ToString();
         highScoreText.text = HighScore.ToString();
@@ -425,7 +425,7 @@ public class UiManager : MonoBehaviour
     {
         // Each five rockets make one multiplier step. For example, countLeft 12 gives 2.4, the
         // label "x3", and 2 icons lit; countLeft 10 gives "x2" and all 5 lit.
-        float num = ((float)countLeft / 5f);
+        float num = countLeft / 5f;
         if (num > 1)
         {
             RocketMultiplierText.text = "x" + Mathf.CeilToInt(num).ToString();
