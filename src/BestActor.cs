@@ -3,10 +3,10 @@ using DG.Tweening;
 
 public class BestActor : MonoBehaviour {
     
-    private Tween rotateTween;
+    private Tween bobTween;
 
     private void OnEnable() {
-        rotateTween = transform.DOMoveY (1, 0.5f).SetEase(Ease.OutCubic).SetLoops(-1, LoopType.Yoyo);
+        bobTween = transform.DOMoveY (1, 0.5f).SetEase(Ease.OutCubic).SetLoops(-1, LoopType.Yoyo);
     }
 
     /// <summary>
@@ -14,7 +14,7 @@ public class BestActor : MonoBehaviour {
     /// same start.
     /// </summary>
     private void OnDisable() {
-        rotateTween.Kill (false);
+        bobTween.Kill (false);
         transform.localPosition = Vector3.zero;
     }
 }

@@ -61,10 +61,10 @@ public class CharacterMenuManager : MonoBehaviour
 
         foreach (int id in unlockedCharacterIds)
         {
-            CharacterButton characterU = characters.Where(x => x.Id == id).FirstOrDefault();
+            CharacterButton unlockedCharacter = characters.Where(x => x.Id == id).FirstOrDefault();
 
-            if (characterU != null)
-                characterU.IsPurchased = true;
+            if (unlockedCharacter != null)
+                unlockedCharacter.IsPurchased = true;
         }
 
         UiManager.instance.shopMenuPriceText.text = "USE";

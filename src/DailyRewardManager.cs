@@ -23,11 +23,11 @@ public class DailyRewardManager : MonoBehaviour
         string playDate = ObscuredPrefs.GetString(Prefs.PLAY_DATE, string.Empty);
         if (playDate != string.Empty)
         {
-            DateTime odlDate = Convert.ToDateTime(playDate);
+            DateTime oldDate = Convert.ToDateTime(playDate);
             DateTime currentDate = DateTime.Now;
 
 
-            TimeSpan difference = currentDate.Subtract(odlDate);
+            TimeSpan difference = currentDate.Subtract(oldDate);
 
             if (difference.Days >= 2)
             {

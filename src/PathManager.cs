@@ -204,9 +204,9 @@ public class PathManager : MonoBehaviour {
 
         ObjectPoolManager cubePool = MonoSingleton<ObjectPoolManager>.Instance;
 
-        GameObject cubePrefab = cubePool.GetObjectFromPool(PrefabNames.PLATFORM, Vector3.zero, Quaternion.identity);
+        GameObject platformObject = cubePool.GetObjectFromPool(PrefabNames.PLATFORM, Vector3.zero, Quaternion.identity);
 
-        PlatformActor platformActor = cubePrefab.GetComponent<PlatformActor>();
+        PlatformActor platformActor = platformObject.GetComponent<PlatformActor>();
 
 
 
@@ -403,9 +403,9 @@ public class PathManager : MonoBehaviour {
 
         ObjectPoolManager cubePool = MonoSingleton<ObjectPoolManager>.Instance;
 
-        GameObject cubePrefab = cubePool.GetObjectFromPool(PrefabNames.PLATFORM, path.currentOrder, Quaternion.identity);
+        GameObject platformObject = cubePool.GetObjectFromPool(PrefabNames.PLATFORM, path.currentOrder, Quaternion.identity);
 
-        PlatformActor platformActor = cubePrefab.GetComponent<PlatformActor>();
+        PlatformActor platformActor = platformObject.GetComponent<PlatformActor>();
 
 
 
@@ -467,9 +467,9 @@ public class PathManager : MonoBehaviour {
 
         ObjectPoolManager cubePool = MonoSingleton<ObjectPoolManager>.Instance;
 
-        GameObject cubePrefab = cubePool.GetObjectFromPool(PrefabNames.PLATFORM, path.currentOrder, Quaternion.identity);
+        GameObject platformObject = cubePool.GetObjectFromPool(PrefabNames.PLATFORM, path.currentOrder, Quaternion.identity);
 
-        PlatformActor platformActor = cubePrefab.GetComponent<PlatformActor>();
+        PlatformActor platformActor = platformObject.GetComponent<PlatformActor>();
 
 
 

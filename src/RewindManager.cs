@@ -150,11 +150,11 @@ public class RewindManager : MonoBehaviour {
         // The last entry is the oldest snapshot, at most 20 ticks back.
         player.currentIndex = playerRewindData[playerRewindData.Count - 1].CurrentID;
 
-        var platformsWithLastData = PathManager.instance.platformList.Where(x => x.platformIndex == playerRewindData[playerRewindData.Count - 1].CurrentID).FirstOrDefault();
+        var platformWithLastData = PathManager.instance.platformList.Where(x => x.platformIndex == playerRewindData[playerRewindData.Count - 1].CurrentID).FirstOrDefault();
 
-        player.currentOrder = platformsWithLastData.order;
+        player.currentOrder = platformWithLastData.order;
 
-        player.currentId = platformsWithLastData.id;
+        player.currentId = platformWithLastData.id;
 
 
 

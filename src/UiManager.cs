@@ -198,7 +198,7 @@ public class UiManager : MonoBehaviour
         // more gives 0.
         var diff = Math.Max(0, 10 - Math.Abs(GameManager.instance.Player.currentId - GameManager.instance.Enemy.currentId));
         var isPassedTutorial = GameManager.instance.Player.currentId > 10;
-        var isEnjoiying = GameManager.instance.gameState == GameStates.Ongoing;
+        var isEnjoying = GameManager.instance.gameState == GameStates.Ongoing;
 
         // With the enemy far away, stop the pulse and fade the overlay out.
         if (diff == 0)
@@ -206,7 +206,7 @@ public class UiManager : MonoBehaviour
             dangerTween.Kill();
             DangerIndicatorImage.DOFade(0f, 0.2f).SetId("Danger");
         }
-        else if (diff < 10 && isPassedTutorial && isEnjoiying)
+        else if (diff < 10 && isPassedTutorial && isEnjoying)
         {
             // Pulses only after platform 10 and while Ongoing; a gap of 0 gives 10 and starts
             // nothing. A new pulse starts only when none is playing, so repeated moves do not
@@ -425,20 +425,20 @@ public class UiManager : MonoBehaviour
     {
         // Each five rockets make one multiplier step. For example, countLeft 12 gives 2.4, the
         // label "x3", and 2 icons lit; countLeft 10 gives "x2" and all 5 lit.
-        float num = countLeft / 5f;
-        if (num > 1)
+        float multiplier = countLeft / 5f;
+        if (multiplier > 1)
         {
-            RocketMultiplierText.text = "x" + Mathf.CeilToInt(num).ToString();
+            RocketMultiplierText.text = "x" + Mathf.CeilToInt(multiplier).ToString();
         }
         else
         {
             RocketMultiplierText.text = string.Empty;
         }
-        float num2 = (countLeft - 1) % 5 + 1;
+        float litIcons = (countLeft - 1) % 5 + 1;
 
         for (int i = 0; i < RocketIndicators.Length; i++)
         {
-            if (i + 1 > num2)
+            if (i + 1 > litIcons)
             {
                 RocketIndicators[i].enabled = false;
             }
@@ -448,7 +448,7 @@ public class UiManager : MonoBehaviour
             }
         }
         // The panel is hidden only when no rockets are left.
-        if (num2 == 0 && countLeft == 0)
+        if (litIcons == 0 && countLeft == 0)
         {
             RocketIndicatorPanel.SetActive(false);
         }
