@@ -6,7 +6,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -106,22 +105,20 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => string.IsNullOrEmpty(json) ? default : JsonSerializer.Deserialize<T>(json, options);
     }
 
-    // A key holds one int, float or string. Read from the file at first use and again whenever
+    // A key holds one int or string. Read from the file at first use and again whenever
     // persistentDataPath has changed since; written by Save (and by EngineHost.Quit).
     public static class PlayerPrefs
     {
         sealed class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions
         {
             IncludeFields = true,
-            WriteIndented = true,
-            NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals
+            WriteIndented = true
         };
         static Store store;
         static string loadedFrom;
@@ -149,7 +146,6 @@ namespace UnityEngine
             {
                 var s = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options) ?? new Store();
                 s.ints ??= new Dictionary<string, int>();
-                s.floats ??= new Dictionary<string, float>();
                 s.strings ??= new Dictionary<string, string>();
                 return s;
             }
@@ -164,22 +160,14 @@ namespace UnityEngine
         {
             var s = Values;
             s.ints.Remove(key);
-            s.floats.Remove(key);
             s.strings.Remove(key);
             return s;
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Values.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.strings.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetInt(string key, int value) => Clear(key).ints[key] = value;
-        public static void SetFloat(string key, float value) => Clear(key).floats[key] = value;
         public static void SetString(string key, string value) => Clear(key).strings[key] = value;
-        public static bool HasKey(string key)
-        {
-            var s = Values;
-            return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-        }
         public static void DeleteAll()
         {
             _ = Values;
